@@ -1,0 +1,66 @@
+using System;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+
+public class Joystick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, IDragHandler
+{
+    public int movementRange = 100;
+    private Vector3 startPos;
+    private RectTransform rectTransform;
+
+    public Action<Vector2> onJoytick;
+
+    public Action onJoytickCancel;
+
+    public Action onJoytickBegin;
+
+    private bool isDrag;
+
+    private Vector2 lastDelta;
+
+    void Start()
+    {
+        rectTransform = GetComponent<RectTransform>();
+        startPos = rectTransform.anchoredPosition;
+    }
+
+    public void OnDrag(PointerEventData data)
+    {
+        isDrag = true;
+        var tmp = (Vector3)rectTransform.anchoredPosition;
+        var dx = data.delta.x / GetComponentInParent<Canvas>().scaleFactor;
+        tmp.x += dx;
+        var dy = data.delta.y / GetComponentInParent<Canvas>().scaleFactor;
+        tmp.y += dy;
+        rectTransform.anchoredPosition = Vector3.ClampMagnitude(new Vector3(tmp.x, tmp.y, tmp.z), movementRange) + startPos;
+        lastDelta = new Vector2(rectTransform.anchoredPosition.x / movementRange, (rectTransform.anchoredPosition.y / movementRange));
+    }
+
+    public void OnPointerUp(PointerEventData data)
+    {
+        isDrag = false;
+        transform.position = startPos;
+        rectTransform.anchoredPosition = startPos;
+        if (onJoytickCancel != null)
+        {
+            onJoytickCancel();
+        }
+    }
+
+    public void OnPointerDown(PointerEventData data)
+    {
+        if (onJoytickBegin != null)
+        {
+            onJoytickBegin();
+        }
+    }
+
+    private void Update()
+    {
+        if (isDrag && onJoytick != null)
+        {
+            onJoytick(lastDelta);
+        }
+    }
+}

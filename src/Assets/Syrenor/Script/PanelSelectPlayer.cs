@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class PanelSelectPlayer : MonoBehaviour
+{
+    public PanelSelectPlayer()
+    {
+    }
+}

@@ -70,18 +70,18 @@ public class Player : MonoBehaviour
 
         touchPad.onTouch = (point) =>
         {
+            var touchPos = Camera.main.ScreenToWorldPoint(point);
+            var heroPos = transform.position;
+            var dir = touchPos - heroPos;
+            float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
+            animator.transform.rotation = Quaternion.AngleAxis(angle + 90, Vector3.forward);
+
             if (state != State.RIFFLE && gameManager.CantFire())
             {
                 animator.Play("man_charactor_fire");
                 state = State.RIFFLE;
                 StartCoroutine(Fire());
             }
-
-            var touchPos = Camera.main.ScreenToWorldPoint(point);
-            var heroPos = transform.position;
-            var dir = touchPos - heroPos;
-            float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
-            animator.transform.rotation = Quaternion.AngleAxis(angle + 90, Vector3.forward);
         };
 
         touchPad.onPointerUp = () =>

@@ -43,6 +43,7 @@ public static class Game
                 break;
             case "click" when target?.GetComponent<Button>() is { } button:
                 button.onClick.Invoke();
+                Engine.Frame(1f / 30);
                 break;
             case "down" when target?.GetComponent<IPointerDownHandler>() is { } handler:
                 pointer = new Vector2(Number(words[2]), Number(words[3]));

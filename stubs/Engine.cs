@@ -30,7 +30,7 @@ public static class Engine
         Time.deltaTime = deltaTime;
         Time.time += deltaTime;
         var now = later;
-        later = new List<Action>();
+        later = new();
         now.ForEach(a => a());
         foreach (var b in Behaviours().Where(b => !b.started && b.gameObject.activeInHierarchy))
         {
@@ -86,14 +86,9 @@ public class Coroutine
     }
 }
 
-public class WaitForSeconds
+public class WaitForSeconds(float seconds)
 {
-    internal float seconds;
-
-    public WaitForSeconds(float seconds)
-    {
-        this.seconds = seconds;
-    }
+    internal float seconds = seconds;
 }
 
 public static class Time

@@ -42,16 +42,16 @@ public interface IStoreListener
 
 public class StandardPurchasingModule
 {
-    public static StandardPurchasingModule Instance() => new StandardPurchasingModule();
+    public static StandardPurchasingModule Instance() => new();
 }
 
 public class ConfigurationBuilder
 {
-    internal List<Product> products = new();
+    internal ProductCollection products = new();
 
-    public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new ConfigurationBuilder();
+    public static ConfigurationBuilder Instance(StandardPurchasingModule module) => new();
 
-    public void AddProduct(string id, ProductType type) => products.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = id } });
+    public void AddProduct(string id, ProductType type) => products.all.Add(new Product { definition = new ProductDefinition { id = id, storeSpecificId = id } });
 }
 
 public class ProductDefinition
@@ -67,7 +67,7 @@ public class Product
 
 public class ProductCollection
 {
-    internal List<Product> all;
+    internal List<Product> all = new();
 
     public Product WithID(string id) => all.Find(p => p.definition.id == id);
 }
@@ -84,14 +84,13 @@ public static class UnityPurchasing
 
     public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
     {
-        var store = new Store { listener = listener, products = new ProductCollection { all = builder.products } };
+        var store = new Store(listener, builder.products);
         Engine.later.Add(() => listener.OnInitialized(store, store));
     }
 
-    class Store : IStoreController, IExtensionProvider
+    class Store(IStoreListener listener, ProductCollection products) : IStoreController, IExtensionProvider
     {
-        internal IStoreListener listener;
-        public ProductCollection products { get; internal set; }
+        public ProductCollection products { get; } = products;
 
         public void InitiatePurchase(Product product)
         {

@@ -51,30 +51,17 @@ public enum Space
     Self
 }
 
-public struct Vector2
+public struct Vector2(float x, float y)
 {
-    public float x, y;
-
-    public Vector2(float x, float y)
-    {
-        this.x = x;
-        this.y = y;
-    }
+    public float x = x, y = y;
 
     public static implicit operator Vector3(Vector2 v) => new Vector3(v.x, v.y, 0);
     public static implicit operator Vector2(Vector3 v) => new Vector2(v.x, v.y);
 }
 
-public struct Vector3
+public struct Vector3(float x, float y, float z)
 {
-    public float x, y, z;
-
-    public Vector3(float x, float y, float z)
-    {
-        this.x = x;
-        this.y = y;
-        this.z = z;
-    }
+    public float x = x, y = y, z = z;
 
     public static Vector3 zero => new Vector3(0, 0, 0);
     public static Vector3 down => new Vector3(0, -1, 0);

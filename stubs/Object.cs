@@ -142,6 +142,8 @@ public class MonoBehaviour : Component
         return c;
     }
 
+    public void StopCoroutine(Coroutine routine) => Engine.coroutines.Remove(routine);
+
     public void InvokeRepeating(string methodName, float time, float repeatRate)
     {
         invoking = true;

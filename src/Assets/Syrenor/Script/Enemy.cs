@@ -14,6 +14,7 @@ public class Enemy : MonoBehaviour
     private bool isDeath;
     private GameManager gameManager;
     private Animator animator;
+    private Coroutine coroutineAttack;
 
     void Start()
     {
@@ -63,7 +64,7 @@ public class Enemy : MonoBehaviour
         if (collision.tag.Equals("player"))
         {
             isAttack = true;
-            StartCoroutine(Attack());
+            coroutineAttack = StartCoroutine(Attack());
         }
 
     }
@@ -73,6 +74,7 @@ public class Enemy : MonoBehaviour
         if (collision.tag.Equals("player"))
         {
             isAttack = false;
+            StopCoroutine(coroutineAttack);
             animator.Play($"{zomName}_Charactor_Idle");
         }
     }

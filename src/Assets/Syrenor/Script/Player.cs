@@ -80,12 +80,16 @@ public class Player : MonoBehaviour
             {
                 animator.Play("man_charactor_fire");
                 state = State.RIFFLE;
-                StartCoroutine(Fire());
+                coroutineFire = StartCoroutine(Fire());
             }
         };
 
         touchPad.onPointerUp = () =>
         {
+            if (coroutineFire != null)
+            {
+                StopCoroutine(coroutineFire);
+            }
             animator.Play("man_charactor");
             state = State.IDLE;
         };

@@ -153,7 +153,7 @@ public class GameTests
         Do("wait 5");
         Assert.Equal((0, null), (health.value, Game.Find("Zombie")));
         Game.Find("PanelGameOver").SetActive(false);
-        Get<Player>("player0").MinusHearth(1);
+        Get<Player>("player0").MinusHealth(1);
         Assert.Null(Game.Find("PanelGameOver"));
     }
 

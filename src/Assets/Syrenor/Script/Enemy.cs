@@ -8,7 +8,7 @@ public class Enemy : MonoBehaviour
     public float damage;
     public string zomName;
     public Transform collider;
-    private float hearth;
+    private float health;
     private Player player;
     private bool isAttack;
     private bool isDeath;
@@ -43,7 +43,7 @@ public class Enemy : MonoBehaviour
 
     public void Reset()
     {
-        hearth = maxHearth;
+        health = maxHearth;
         collider.gameObject.SetActive(true);
         isAttack = false;
         isDeath = false;
@@ -54,8 +54,8 @@ public class Enemy : MonoBehaviour
         if (collision.tag.Equals("bullet"))
         {
             var bullet = collision.GetComponent<Bullet>();
-            hearth -= bullet.damage;
-            if (hearth <= 0)
+            health -= bullet.damage;
+            if (health <= 0)
             {
                 StartCoroutine(Death());
             }
@@ -83,7 +83,7 @@ public class Enemy : MonoBehaviour
     {
         while (isAttack)
         {
-            player.MinusHearth(damage);
+            player.MinusHealth(damage);
             animator.Play($"{zomName}_Charactor_Attack");
             yield return new WaitForSeconds(1.0f);
         }

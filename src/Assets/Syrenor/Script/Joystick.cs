@@ -9,11 +9,11 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
     private Vector3 startPos;
     private RectTransform rectTransform;
 
-    public Action<Vector2> onJoytick;
+    public Action<Vector2> onJoystick;
 
-    public Action onJoytickCancel;
+    public Action onJoystickCancel;
 
-    public Action onJoytickBegin;
+    public Action onJoystickBegin;
 
     private bool isDrag;
 
@@ -42,25 +42,25 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
         isDrag = false;
         transform.position = startPos;
         rectTransform.anchoredPosition = startPos;
-        if (onJoytickCancel != null)
+        if (onJoystickCancel != null)
         {
-            onJoytickCancel();
+            onJoystickCancel();
         }
     }
 
     public void OnPointerDown(PointerEventData data)
     {
-        if (onJoytickBegin != null)
+        if (onJoystickBegin != null)
         {
-            onJoytickBegin();
+            onJoystickBegin();
         }
     }
 
     private void Update()
     {
-        if (isDrag && onJoytick != null)
+        if (isDrag && onJoystick != null)
         {
-            onJoytick(lastDelta);
+            onJoystick(lastDelta);
         }
     }
 }

@@ -28,11 +28,11 @@ public class Player : MonoBehaviour
         gameManager = FindObjectOfType<GameManager>();
         health = maxHealth;
         sliderHealth.value = health / maxHealth;
-        joystick.onJoytick = (detal) =>
+        joystick.onJoystick = (delta) =>
         {
             var pos = transform.localPosition;
-            pos.x += detal.x * speed * Time.deltaTime;
-            pos.y += detal.y * speed * Time.deltaTime;
+            pos.x += delta.x * speed * Time.deltaTime;
+            pos.y += delta.y * speed * Time.deltaTime;
 
             if (pos.x > 640)
             {
@@ -59,7 +59,7 @@ public class Player : MonoBehaviour
                 state = State.WALK;
             }
         };
-        joystick.onJoytickCancel = () =>
+        joystick.onJoystickCancel = () =>
         {
             if (state != State.RIFFLE)
             {
@@ -128,11 +128,11 @@ public class Player : MonoBehaviour
         }
     }
 
-    public void MinusHearth(float health)
+    public void MinusHealth(float damage)
     {
-        this.health -= health;
-        sliderHealth.value = this.health / maxHealth;
-        if (this.health <= 0 && !gameManager.isGameOver)
+        health -= damage;
+        sliderHealth.value = health / maxHealth;
+        if (health <= 0 && !gameManager.isGameOver)
         {
             gameManager.GameOver();
         }

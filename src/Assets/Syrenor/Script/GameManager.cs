@@ -60,7 +60,7 @@ public class GameManager : MonoBehaviour
         textBullet.text = bullet.ToString();
     }
 
-    public bool CantFire()
+    public bool CanFire()
     {
         return bullet > 0;
     }

@@ -29,10 +29,10 @@ public class HomeScene : MonoBehaviour
 
     public void UpdateBullet()
     {
-        var coin = GetUserBullet();
-        textBullet1.text = coin.ToString();
-        textBullet2.text = coin.ToString();
-        textBullet3.text = coin.ToString();
+        var bullet = GetUserBullet();
+        textBullet1.text = bullet.ToString();
+        textBullet2.text = bullet.ToString();
+        textBullet3.text = bullet.ToString();
     }
 
     public static long GetUserBullet()
@@ -42,8 +42,8 @@ public class HomeScene : MonoBehaviour
         return res;
     }
 
-    public static void SetUserBullet(long coin)
+    public static void SetUserBullet(long bullet)
     {
-        PlayerPrefs.SetString("user_bullet", string.Empty + coin);
+        PlayerPrefs.SetString("user_bullet", string.Empty + bullet);
     }
 }

@@ -76,7 +76,7 @@ public class Player : MonoBehaviour
             float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
             animator.transform.rotation = Quaternion.AngleAxis(angle + 90, Vector3.forward);
 
-            if (state != State.RIFFLE && gameManager.CantFire())
+            if (state != State.RIFFLE && gameManager.CanFire())
             {
                 animator.Play("man_charactor_fire");
                 state = State.RIFFLE;
@@ -99,11 +99,11 @@ public class Player : MonoBehaviour
 
     IEnumerator Fire()
     {
-        if (gameManager.CantFire())
+        if (gameManager.CanFire())
         {
             while (state == State.RIFFLE)
             {
-                if (gameManager.CantFire())
+                if (gameManager.CanFire())
                 {
                     GameObject obj = null;
                     foreach (Transform item in tfBullets)

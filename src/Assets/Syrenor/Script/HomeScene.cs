@@ -44,6 +44,6 @@ public class HomeScene : MonoBehaviour
 
     public static void SetUserBullet(long bullet)
     {
-        PlayerPrefs.SetString("user_bullet", string.Empty + bullet);
+        PlayerPrefs.SetString("user_bullet", bullet.ToString());
     }
 }

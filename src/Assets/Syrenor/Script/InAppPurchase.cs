@@ -27,7 +27,7 @@ public class InAppPurchase : MonoBehaviour, IStoreListener
 
     public void InitializePurchasing()
     {
-        loading.gameObject.SetActive(true);
+        loading.SetActive(true);
         if (IsInitialized())
         {
             return;
@@ -70,12 +70,12 @@ public class InAppPurchase : MonoBehaviour, IStoreListener
         Debug.Log("OnInitialized: PASS");
         m_StoreController = controller;
         m_StoreExtensionProvider = extensions;
-        loading.gameObject.SetActive(false);
+        loading.SetActive(false);
     }
     public void OnInitializeFailed(InitializationFailureReason error)
     {
         Debug.Log("OnInitializeFailed InitializationFailureReason:" + error);
-        loading.gameObject.SetActive(false);
+        loading.SetActive(false);
     }
 
     public PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs args)

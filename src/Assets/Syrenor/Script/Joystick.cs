@@ -28,13 +28,11 @@ public class Joystick : MonoBehaviour, IPointerDownHandler, IPointerUpHandler, I
     public void OnDrag(PointerEventData data)
     {
         isDrag = true;
-        var tmp = (Vector3)rectTransform.anchoredPosition;
-        var dx = data.delta.x / GetComponentInParent<Canvas>().scaleFactor;
-        tmp.x += dx;
-        var dy = data.delta.y / GetComponentInParent<Canvas>().scaleFactor;
-        tmp.y += dy;
-        rectTransform.anchoredPosition = Vector3.ClampMagnitude(new Vector3(tmp.x, tmp.y, tmp.z), movementRange) + startPos;
-        lastDelta = new Vector2(rectTransform.anchoredPosition.x / movementRange, (rectTransform.anchoredPosition.y / movementRange));
+        var pos = (Vector3)rectTransform.anchoredPosition;
+        pos.x += data.delta.x / GetComponentInParent<Canvas>().scaleFactor;
+        pos.y += data.delta.y / GetComponentInParent<Canvas>().scaleFactor;
+        rectTransform.anchoredPosition = Vector3.ClampMagnitude(pos, movementRange) + startPos;
+        lastDelta = new Vector2(rectTransform.anchoredPosition.x / movementRange, rectTransform.anchoredPosition.y / movementRange);
     }
 
     public void OnPointerUp(PointerEventData data)

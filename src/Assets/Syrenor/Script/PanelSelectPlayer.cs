@@ -2,7 +2,4 @@ using UnityEngine;
 
 public class PanelSelectPlayer : MonoBehaviour
 {
-    public PanelSelectPlayer()
-    {
-    }
 }
